@@ -627,7 +627,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                     Response.Write(_url);
                     Response.End();
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
                 {
                     ShowErrorMsg("儲存", ex);
                     return;
@@ -775,7 +775,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
                     Response.Write(_url);
                     Response.End();
                 }
-                catch (Exception ex)
+                catch (Exception ex) when (!(ex is System.Threading.ThreadAbortException))
                 {
                     ShowErrorMsg("刪除", ex);
                     return;
@@ -785,7 +785,7 @@ parent.closeDlgAndRefresh('刪除成功', 'btnPage');
 
         protected void btnAddDtl_Click(object sender, EventArgs e) //新增修改
         {
-            List<DBModel.tsbReceipt> tmptsbViewList = (List<DBModel.tsbReceipt>)ViewState["GViewData"];
+            List<actReceiptAuditDAO.ModifyGVShowView> tmptsbViewList = (List<actReceiptAuditDAO.ModifyGVShowView>)ViewState["GViewData"];
 
             DBModel.tsbReceipt item = new DBModel.tsbReceipt();
 
