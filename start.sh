@@ -3,8 +3,8 @@
 set -e
 cd "$(dirname "$0")"
 root=$PWD
-web=$root/src/__/actReceiptAudit.Web
-dbmodel=$root/src/__/ShareTable/DBModel
+web=$root/src/actReceiptAudit.Web
+dbmodel=$root/src/ShareTable/DBModel
 
 service postgresql start
 until su postgres -c "pg_isready -q"; do sleep 1; done
