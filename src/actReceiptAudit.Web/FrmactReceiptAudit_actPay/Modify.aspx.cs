@@ -100,8 +100,8 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                 {
                     actReceiptAuditDAO.ModifyFVShowView Fdt = ViewState["FViewData"] as actReceiptAuditDAO.ModifyFVShowView;
                     List<actReceiptAuditDAO.ModifyGVShowView> Gdt = ViewState["GViewData"] as List<actReceiptAuditDAO.ModifyGVShowView>;
-                    List<actReceiptAuditDAO.ModifyGVShowView> g1GVdt = Gdt.Where(x => (x.acvPrePayFlag ?? "0") == "0").ToList() as List<actReceiptAuditDAO.ModifyGVShowView>;
-                    List<actReceiptAuditDAO.ModifyGVShowView> g2GVdt = Gdt.Where(x => (x.acvPrePayFlag ?? "0") == "1").ToList() as List<actReceiptAuditDAO.ModifyGVShowView>;
+                    List<actReceiptAuditDAO.ModifyGVShowView> g1GVdt = Gdt.Where(x => (x.acvPrePayFlag ?? "0") == "0").ToList();
+                    List<actReceiptAuditDAO.ModifyGVShowView> g2GVdt = Gdt.Where(x => (x.acvPrePayFlag ?? "0") == "1").ToList();
                     Dictionary<string, string> tmpDIM = new Dictionary<string, string>();
 
 
@@ -146,8 +146,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         actReceiptAuditDAO g1Audit = new actReceiptAuditDAO();
                         //新增actPay
                         short _acpPayNo = DBConvert.ToShort(g1Audit.getMaxactPayNo(DBConvert.ToInt(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToInt(tmpDIM["acpPayYear"])));
-                        DBModel.actPay tmpactPay = new DBModel.actPay();
-                        tmpactPay = g1Audit.SetActPayData(DBConvert.ToShort(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToShort(tmpDIM["acpPayYear"]), DBConvert.ToShort(tmpDIM["acpPayNo"]));
+                        DBModel.actPay tmpactPay = g1Audit.SetActPayData(DBConvert.ToShort(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToShort(tmpDIM["acpPayYear"]), DBConvert.ToShort(tmpDIM["acpPayNo"]));
                         tmpactPay.acpPayName = tmpDIM["PayName"];
                         tmpactPay.acpMemo = tmpDIM["Memo"];
                         tmpactPay.acpSubMemo = tmpDIM["SubMemo"];
@@ -172,8 +171,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         }
 
                         //資料來源
-                        List<actPayVisa> lactPayVisa = new List<actPayVisa>();
-                        lactPayVisa = g1Audit.SetActPayVisaData(DBConvert.ToShort(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToShort(tmpDIM["acpPayYear"]), DBConvert.ToShort(tmpDIM["acpPayNo"]));
+                        List<actPayVisa> lactPayVisa = g1Audit.SetActPayVisaData(DBConvert.ToShort(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToShort(tmpDIM["acpPayYear"]), DBConvert.ToShort(tmpDIM["acpPayNo"]));
 
                         //細目總筆數用來判斷subNo
                         short _subNo = 1;
@@ -296,7 +294,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             var groupedList = g2GVdt.GroupBy(x => new { x.acmYear, x.acmNo, x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
-                                acmNo = (int)g.Key.acmNo,
+                                acmNo = g.Key.acmNo,
                                 acpPayYear = g.Key.acpPayYear,
                                 acpPayNo = g.Key.acpPayNo,
                                 acpMoney = g.Sum(x => x.ReceiptAuditMoney) * UserSavePNFlag,
@@ -321,8 +319,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
 
                             #region 先寫預先支付的網內預算動支
                             //資料來源
-                            List<actPayVisa1> lactPayVisa1 = new List<actPayVisa1>();
-                            lactPayVisa1 = g1Audit.SetActPayVisa1Data(DBConvert.ToShort(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToShort(tmpDIM["acpPayYear"]), DBConvert.ToShort(tmpDIM["acpPayNo"]));
+                            List<actPayVisa1> lactPayVisa1 = g1Audit.SetActPayVisa1Data(DBConvert.ToShort(tmpDIM["acmYear"]), DBConvert.ToInt(tmpDIM["acmNo"]), DBConvert.ToShort(tmpDIM["acpPayYear"]), DBConvert.ToShort(tmpDIM["acpPayNo"]));
 
                             //細目總筆數用來判斷subNo
                             short _subNo1 = 1;
@@ -505,7 +502,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         {
                             using (var tsb = new tsbPayDAO())
                             {
-                                DBModel.tsbPay tmptsbPay = tsb.getData((int)tmpactPay.acmYear, tmpactPay.acmNo, 1, (int)tmpactPay.acpPayYear, (int)tmpactPay.acpPayNo);
+                                DBModel.tsbPay tmptsbPay = tsb.getData(tmpactPay.acmYear, tmpactPay.acmNo, 1, tmpactPay.acpPayYear, tmpactPay.acpPayNo);
                                 if (tmptsbPay == null)
                                 {
                                     JavaScriptExt.Alert("找不到實支主檔");
@@ -527,7 +524,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                 List<DBModel.actPay1> grouplist = g2GVdt.GroupBy(x => new { x.acmYear, x.acmNo, x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                                 {
                                     acmYear = g.Key.acmYear,
-                                    acmNo = (int)g.Key.acmNo,
+                                    acmNo = g.Key.acmNo,
                                     acpPayYear = g.Key.acpPayYear,
                                     acpPayNo = g.Key.acpPayNo,
                                     acpMoney = g.Sum(x => x.ReceiptAuditMoney) * UserSavePNFlag,
@@ -590,11 +587,11 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             List<DBModel.tsbPayDtl> tsbdtl = Gdt.GroupBy(x => new { x.acmYear, x.acmNo, x.acvNo, x.acmNo1, x.acvNo1 }).Select(g => new DBModel.tsbPayDtl()
                             {
                                 tsbYear = g.Key.acmYear,
-                                tsbApplyNo = (int)g.Key.acmNo,
+                                tsbApplyNo = g.Key.acmNo,
                                 tsbDecideNo = 1,
                                 tsbPayYear = DBConvert.ToShort(tmpDIM["acpPayYear"]),
-                                tsbPayNo = (int)DBConvert.ToShort(tmpDIM["acpPayNo"]),
-                                tsbApplySeq = (int)g.Key.acvNo,
+                                tsbPayNo = DBConvert.ToShort(tmpDIM["acpPayNo"]),
+                                tsbApplySeq = g.Key.acvNo,
                                 tsbDecideSeq = g.Key.acmNo1,
                                 tsbMoney = g.Sum(x => x.ReceiptAuditMoney ?? 0) * UserSavePNFlag,
                                 tsbEstimateMoney = 0,
@@ -607,7 +604,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                 foreach (var tmpinfo in tsbdtl)
                                 {
 
-                                    DBModel.tsbPayDtl tmpDtl = tsbDtl.getData((int)tmpinfo.tsbYear, tmpinfo.tsbApplyNo, tmpinfo.tsbApplySeq, tmpinfo.tsbDecideNo, (int)tmpinfo.tsbDecideSeq, (int)tmpinfo.tsbPayYear, tmpinfo.tsbPayNo);
+                                    DBModel.tsbPayDtl tmpDtl = tsbDtl.getData(tmpinfo.tsbYear, tmpinfo.tsbApplyNo, tmpinfo.tsbApplySeq, tmpinfo.tsbDecideNo, tmpinfo.tsbDecideSeq, tmpinfo.tsbPayYear, tmpinfo.tsbPayNo);
                                     tmpDtl.tsbMoney = tmpinfo.tsbMoney;
                                     tmpDtl.tsbEstimateMoney = tmpinfo.tsbEstimateMoney;
                                     tmpDtl.tsbFee = tmpinfo.tsbFee;
@@ -691,7 +688,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                             List<DBModel.actPay1> grouplist = g2GVdt.GroupBy(x => new { x.acmYear, x.acmNo, x.acpPayYear, x.acpPayNo }).Select(g => new actPay1()
                             {
                                 acmYear = g.Key.acmYear,
-                                acmNo = (int)g.Key.acmNo,
+                                acmNo = g.Key.acmNo,
                                 acpPayYear = g.Key.acpPayYear,
                                 acpPayNo = g.Key.acpPayNo,
                                 acpMoney = g.Sum(x => x.ReceiptAuditMoney),
@@ -737,7 +734,7 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                     {
                         using (var tsb = new tsbPayDAO())
                         {
-                            DBModel.tsbPay tmptsbPay = tsb.getData((int)tmpactPay.acmYear, tmpactPay.acmNo, 1, (int)tmpactPay.acpPayYear, (int)tmpactPay.acpPayNo);
+                            DBModel.tsbPay tmptsbPay = tsb.getData(tmpactPay.acmYear, tmpactPay.acmNo, 1, tmpactPay.acpPayYear, tmpactPay.acpPayNo);
                             if (tmptsbPay == null)
                             {
                                 JavaScriptExt.Alert("找不到實支主檔");
@@ -755,12 +752,12 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                         {
                             foreach (var item in updactactPayVisa)
                             {
-                                DBModel.tsbPayDtl tmptsbPaykdtl = tsb.getData((int)item.acmYear, item.acmNo, (int)item.acvNo, 1, (int)item.acmNo1, (int)item.acpPayYear, (int)item.acpPayNo);
+                                DBModel.tsbPayDtl tmptsbPaykdtl = tsb.getData(item.acmYear, item.acmNo, item.acvNo, 1, item.acmNo1, item.acpPayYear, item.acpPayNo);
                                 if (tmptsbPaykdtl != null) tsb.Del(tmptsbPaykdtl);
                             }
                             foreach (var item in updactactPayVisa1)
                             {
-                                DBModel.tsbPayDtl tmptsbPaykdtl = tsb.getData((int)item.acmYear, item.acmNo, (int)item.acvNo, 1, (int)item.acmNo1, (int)item.acpPayYear, (int)item.acpPayNo1);
+                                DBModel.tsbPayDtl tmptsbPaykdtl = tsb.getData(item.acmYear, item.acmNo, item.acvNo, 1, item.acmNo1, item.acpPayYear, item.acpPayNo1);
                                 if (tmptsbPaykdtl != null) tsb.Del(tmptsbPaykdtl);
                             }
                             tsb.Save();
