@@ -564,13 +564,13 @@ namespace actReceiptAudit.Web.FrmactReceiptAudit_actPay
                                     //用來抓DB值
                                     if (tmpKeyArray.Length != 0)
                                     {
-                                        DBModel.actPayVisa1 activyactVisa1 = act1.getData(DBConvert.ToInt(tmpKeyArray[1]), DBConvert.ToShort(tmpKeyArray[3]), DBConvert.ToShort(tmpKeyArray[5]), DBConvert.ToShort(tmpKeyArray[0]), DBConvert.ToShort(tmpKeyArray[9]), DBConvert.ToShort(tmpKeyArray[11]), DBConvert.ToShort(tmpKeyArray[8]), DBConvert.ToShort(tmpKeyArray[2]), DBConvert.ToShort(tmpKeyArray[4]), DBConvert.ToShort(tmpKeyArray[6]), DBConvert.ToShort(tmpKeyArray[10]), DBConvert.ToShort(tmpKeyArray[12])); //用key值抓actPayVisa
+                                        DBModel.actPayVisa1 actactPayVisa1 = act1.getData(DBConvert.ToInt(tmpKeyArray[1]), DBConvert.ToShort(tmpKeyArray[3]), DBConvert.ToShort(tmpKeyArray[5]), DBConvert.ToShort(tmpKeyArray[0]), DBConvert.ToShort(tmpKeyArray[9]), DBConvert.ToShort(tmpKeyArray[11]), DBConvert.ToShort(tmpKeyArray[8]), DBConvert.ToShort(tmpKeyArray[2]), DBConvert.ToShort(tmpKeyArray[4]), DBConvert.ToShort(tmpKeyArray[6]), DBConvert.ToShort(tmpKeyArray[10]), DBConvert.ToShort(tmpKeyArray[12])); //用key值抓actPayVisa
                                         //只修改金額資料
                                         if (tmpactPay != null)
                                         {
-                                            activyactVisa1.acvMoney = item.ReceiptAuditMoney * UserSavePNFlag;
-                                            activyactVisa1.acvAdjustMoney = Math.Abs(DBConvert.ToDecimal(item.ReceiptAuditMoney));
-                                            lactPayVisa1.Add(activyactVisa1);
+                                            actactPayVisa1.acvMoney = item.ReceiptAuditMoney * UserSavePNFlag;
+                                            actactPayVisa1.acvAdjustMoney = Math.Abs(DBConvert.ToDecimal(item.ReceiptAuditMoney));
+                                            lactPayVisa1.Add(actactPayVisa1);
                                         }
                                     }
                                 }
